@@ -122,6 +122,13 @@ public class tornado_controller : MonoBehaviour
             }
 
         }
+        // A pickup adds one to the score and restores health, then is hidden.
+        else if (other.gameObject.tag == "pickup")
+        {
+            score++;
+            update_health();
+            other.gameObject.SetActive(false);
+        }
       
     }
 
