@@ -24,6 +24,16 @@ public class game_jobs
         game = game_scene.game;
     }
 
+    // What runs prints, such as the ads the stand-in would show.
+    static string printed(Action run)
+    {
+        var console = Console.Out;
+        var log = new System.IO.StringWriter();
+        Console.SetOut(log);
+        try { run(); } finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     GameObject find(string name) => Engine.objects.First(o => o.name == name);
 
     // Starts a game and plays the countdown to GO.
@@ -44,7 +54,7 @@ public class game_jobs
     public void home_screen()
     {
         PlayerPrefs.SetString("player_name", "Ada");
-        load();
+        Assert.Contains("banner", printed(load));
         Assert.True(game.start_panel.activeSelf && game.home_ai_tornado.activeSelf);
         Assert.False(game.AI_objects.activeSelf);
         Assert.False(game.controller_parent.GetComponent<camera_controller>().enabled);
@@ -203,7 +213,7 @@ public class game_jobs
     public void pause_halts_the_drain_until_resumed()
     {
         play();
-        game.pause_game();
+        Assert.Contains("interstitial", printed(game.pause_game));
         Assert.True(game.pause_panel.activeSelf);
         game_scene.frames(3);
         Assert.Equal(100, game.toronado_health);
@@ -221,7 +231,7 @@ public class game_jobs
         game.score = 150;
         game.toronado_health = 0;
         UnityEngine.Random.InitState(5);
-        Engine.step(0.25f);
+        Assert.Contains("reward based video", printed(() => Engine.step(0.25f)));
         Assert.True(game.end_panel.activeSelf);
         Assert.False(game.player_panel.activeSelf);
         Assert.Equal(0, Time.timeScale);
@@ -268,7 +278,7 @@ public class game_jobs
         bool quit = false;
         Action on_quit = () => quit = true;
         Application.quitting += on_quit;
-        game.quit_game();
+        Assert.Contains("interstitial", printed(game.quit_game));
         Application.quitting -= on_quit;
         Assert.True(quit);
     }
