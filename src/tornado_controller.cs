@@ -344,9 +344,9 @@ public class tornado_controller : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds four rows: rand rivals above the player, each at score + 20 * (i + 1), then the
-    /// player, then the rest at score - i * 5. For example, score 150 with rand 1 gives 170, 150,
-    /// 140, 135.
+    /// Builds four rows: rand rivals above the player, each at score + 20 * (rand - i), then the
+    /// player, then the rest at score - i * 5. For example, score 150 with rand 2 gives 190, 170,
+    /// 150, 135.
     /// </summary>
     void create_score_board()
     {
@@ -382,7 +382,7 @@ public class tornado_controller : MonoBehaviour
         end_name_txt.text = string.Empty;
         for (int i = 0; i < rand; i++)
         {
-            end_score_txt.text = end_score_txt.text + (score + ((i + 1) * 20)).ToString() + "\n";
+            end_score_txt.text = end_score_txt.text + (score + ((rand - i) * 20)).ToString() + "\n";
          
             end_name_txt.text = end_name_txt.text + names[n++] + "\n";
         }

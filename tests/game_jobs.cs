@@ -230,13 +230,13 @@ public class game_jobs
         play();
         game.score = 150;
         game.toronado_health = 0;
-        UnityEngine.Random.InitState(5);
+        UnityEngine.Random.InitState(2);
         Assert.Contains("reward based video", printed(() => Engine.step(0.25f)));
         Assert.True(game.end_panel.activeSelf);
         Assert.False(game.player_panel.activeSelf);
         Assert.Equal(0, Time.timeScale);
-        Assert.Equal("170\n150\n140\n135\n", game.end_score_txt.text);
-        Assert.Equal("Ada", game.end_name_txt.text.Split('\n')[1]);
+        Assert.Equal("190\n170\n150\n135\n", game.end_score_txt.text);
+        Assert.Equal("Ada", game.end_name_txt.text.Split('\n')[2]);
     }
 
     [Fact]
@@ -245,7 +245,7 @@ public class game_jobs
         game.score = 100;
         game.toronado_health = 0;
         Engine.step(0.25f);
-        Assert.Equal("120\n140\n160\n100\n", game.end_score_txt.text);
+        Assert.Equal("160\n140\n120\n100\n", game.end_score_txt.text);
     }
 
     [Fact]
