@@ -81,8 +81,6 @@ public class tornado_controller : MonoBehaviour
         {
             camera.transform.position = new Vector3(camera.transform.position.x, 16, camera.transform.position.z);
             camera.transform.localScale = new Vector3(1.8f, 1.8f, 1f);
-            Vector3 tor_vec = tornado_sprite.transform.position;
-            tor_vec.z = tor_vec.z + 2;
             controller_parent.GetComponent<camera_controller>().speed = 25;
             
             // Once this band has been applied, Update stops calling this method, so height 16 and
