@@ -45,7 +45,7 @@ public class tornado_controller : MonoBehaviour
     /// Maps power into bands. Each band sets camera height, camera scale and camera_controller
     /// speed. For example, power 120 gives height 12, scale 1.4 and speed 21.
     /// </summary>
-    void toronda_strength()
+    void tornado_strength()
     {
         if (toronado_power >= 0 && toronado_power < 50)
         {
@@ -337,7 +337,7 @@ public class tornado_controller : MonoBehaviour
         score_txt.text = score.ToString();
 
         if (strength_flag)
-        toronda_strength();
+        tornado_strength();
         power_txt.text = toronado_power.ToString() + "/NPS";
     }
 
