@@ -12,8 +12,8 @@ public class check_rot : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        var dot = obj.transform.position - transform.position;
+        var dir = obj.transform.position - transform.position;
         // Unsigned degrees from 0 to 180, so left and right match.
-        var angle = Vector3.Angle(dot, transform.forward);
+        var angle = Vector3.Angle(dir, transform.forward);
     }
 }
