@@ -5,18 +5,18 @@ using UnityEngine;
 /// </summary>
 public class tornado_lookout : MonoBehaviour {
 
-    GameObject obj;
+    GameObject main_camera;
 
     // Use this for initialization
     void Start()
     {
         // Needs an object tagged MainCamera to exist when Start runs.
-        obj = GameObject.FindGameObjectWithTag("MainCamera");
+        main_camera = GameObject.FindGameObjectWithTag("MainCamera");
     }
 
     // Update is called once per frame
     void Update()
     {
-        transform.LookAt(obj.transform);
+        transform.LookAt(main_camera.transform);
     }
 }
