@@ -387,7 +387,7 @@ public class tornado_controller : MonoBehaviour
         end_score_txt.text = end_score_txt.text + score.ToString() + "\n";
         end_name_txt.text = end_name_txt.text + PlayerPrefs.GetString("player_name", "Player") + "\n";
         print("name index" + n);
-        for (int i = rand+1; i < 4; i++)
+        for (int i = rand+1; i < names.Length; i++)
         {
           int temp = score -(i*5);
             // Low scores could go negative. For example, 8 - 15 is clamped to 0.
